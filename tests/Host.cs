@@ -65,7 +65,7 @@ namespace Mitenor.MultiTargetBallista.Tests
         {
             player = PlayerAt(out Vector3 spot);
             Turret turret = Spawn<Turret>("piece_turret", spot);
-            Assert.True(player.TryPlacePiece(PiecePrefab("piece_chest_iron")));
+            Assert.True(player.TryPlacePiece(PiecePrefab("piece_chest")));
             chest = ChestOf(turret);
             return turret;
         }
