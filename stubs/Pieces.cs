@@ -76,7 +76,6 @@ public class Container : MonoBehaviour
     private Inventory m_inventory;
     private bool m_inUse;
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void Awake()
     {
         m_inventory = new Inventory(m_width, m_height);
@@ -104,7 +103,6 @@ public class Container : MonoBehaviour
     private bool CheckAccess(long playerID) => m_privacy != PrivacySetting.Private || GetComponent<Piece>().GetCreator() == playerID;
 
     /// <summary>Drops its items where it stands, as item drops in the world, and empties it.</summary>
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void OnDestroyed()
     {
         foreach (ItemDrop.ItemData item in m_inventory.GetAllItems())
@@ -140,7 +138,6 @@ public class Turret : MonoBehaviour
         public List<Character> m_targets = new List<Character>();
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void Awake()
     {
         m_nview = GetComponent<ZNetView>();
@@ -200,7 +197,6 @@ public class Turret : MonoBehaviour
         return true;
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void OnDestroyed()
     {
     }

@@ -3,7 +3,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 
 public struct ZDOID
@@ -55,7 +54,6 @@ public class ZNetView : MonoBehaviour
     private ZDO m_zdo;
 
     /// <summary>Takes the saved ZDO that the scene hands on, else makes a new one.</summary>
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void Awake()
     {
         m_zdo = ZNetScene.instance.Register(this);
@@ -88,7 +86,6 @@ public class ZNetScene : MonoBehaviour
     private ZDO m_handOn;
     private long m_nextID;
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void Awake()
     {
         instance = this;
