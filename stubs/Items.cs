@@ -49,7 +49,7 @@ public class Inventory
 
     public int GetWidth() => m_width;
     public int GetHeight() => m_height;
-    public ItemDrop.ItemData GetItemAt(int x, int y) => x >= 0 && x < m_width && y >= 0 && y < m_height ? m_slots[x + y * m_width] : null;
+    public ItemDrop.ItemData GetItemAt(int x, int y) => SlotAt(x, y) >= 0 ? m_slots[SlotAt(x, y)] : null;
     public List<ItemDrop.ItemData> GetAllItems() => m_slots.Where(item => item != null).ToList();
 
     /// <summary>Onto a stack of the same item that has room, else into the first free slot.</summary>
@@ -73,16 +73,16 @@ public class Inventory
     [MethodImpl(MethodImplOptions.NoInlining)]
     public bool MoveItemToThis(Inventory fromInventory, ItemDrop.ItemData item, int amount, int x, int y)
     {
+        int slot = SlotAt(x, y);
         ItemDrop.ItemData there = GetItemAt(x, y);
         amount = System.Math.Min(amount, item.m_stack);
-        if (x < 0 || x >= m_width || y < 0 || y >= m_height || amount <= 0
-            || there != null && (!SameItem(there, item) || there.m_stack + amount > item.m_shared.m_maxStackSize)) return false;
+        if (slot < 0 || amount <= 0 || there != null && (!SameItem(there, item) || there.m_stack + amount > item.m_shared.m_maxStackSize)) return false;
         fromInventory.RemoveItem(item, amount);
         if (there != null) there.m_stack += amount;
         else
         {
-            m_slots[x + y * m_width] = item.Clone();
-            m_slots[x + y * m_width].m_stack = amount;
+            m_slots[slot] = item.Clone();
+            m_slots[slot].m_stack = amount;
         }
         return true;
     }
@@ -101,6 +101,8 @@ public class Inventory
         if (item.m_stack <= 0) m_slots[slot] = null;
         return true;
     }
+
+    private int SlotAt(int x, int y) => x >= 0 && x < m_width && y >= 0 && y < m_height ? x + y * m_width : -1;
 
     private static bool SameItem(ItemDrop.ItemData a, ItemDrop.ItemData b) => a.m_shared.m_name == b.m_shared.m_name;
 
