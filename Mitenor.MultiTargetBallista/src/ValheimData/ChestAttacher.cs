@@ -1,4 +1,4 @@
-using Mitenor.MultiTargetBallista.ValheimPatches;
+using Mitenor.MultiTargetBallista.Configuration;
 using Splatform;
 
 namespace Mitenor.MultiTargetBallista.ValheimData
@@ -32,9 +32,9 @@ namespace Mitenor.MultiTargetBallista.ValheimData
       ZDO chestZdo = chestView.GetZDO();
       // The chest records its turret and the turret its chest, so either side can find the other
       // after a reload.
-      chestZdo.Set("mb_hidden", true);
-      chestZdo.Set("mb_turret", turretView.GetZDO().m_uid);
-      turretView.GetZDO().Set("mb_chest", chestZdo.m_uid);
+      chestZdo.Set(ZdoKeys.Hidden, true);
+      chestZdo.Set(ZdoKeys.Turret, turretView.GetZDO().m_uid);
+      turretView.GetZDO().Set(ZdoKeys.Chest, chestZdo.m_uid);
       HiddenChestLink.Bind(turret, chestObject.GetComponent<Container>());
       // As with normal building, chests placed without cost are marked as cheated.
       if (player.PlacementCostDisabled)

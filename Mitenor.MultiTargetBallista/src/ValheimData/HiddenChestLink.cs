@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Mitenor.MultiTargetBallista.Configuration;
 
 namespace Mitenor.MultiTargetBallista.ValheimData
 {
@@ -23,7 +24,7 @@ namespace Mitenor.MultiTargetBallista.ValheimData
     private const float PairDistance = 0.5f;
     internal static bool IsHidden(ZNetView view)
     {
-      return view != null && view.IsValid() && view.GetZDO() != null && view.GetZDO().GetBool("mb_hidden");
+      return view != null && view.IsValid() && view.GetZDO() != null && view.GetZDO().GetBool(ZdoKeys.Hidden);
     }
     internal static void Register(Container container)
     {
@@ -59,7 +60,7 @@ namespace Mitenor.MultiTargetBallista.ValheimData
       ZDO turretZdo = turretView.GetZDO();
       // Either a link id or a stored chest id counts as linked, so turrets with only the chest id
       // are still recognised.
-      return turretZdo.GetLong("mb_link") != 0L || turretZdo.GetZDOID("mb_chest") != ZDOID.None;
+      return turretZdo.GetLong(ZdoKeys.Link) != 0L || turretZdo.GetZDOID(ZdoKeys.Chest) != ZDOID.None;
     }
     internal static void Bind(Turret turret, Container container)
     {
@@ -69,15 +70,15 @@ namespace Mitenor.MultiTargetBallista.ValheimData
         return;
       // An existing link from either side is reused so both ZDOs agree; a new id is drawn only
       // when both lack one.
-      long link = turretView.GetZDO().GetLong("mb_link");
+      long link = turretView.GetZDO().GetLong(ZdoKeys.Link);
       if (link == 0L)
-        link = chestView.GetZDO().GetLong("mb_link");
+        link = chestView.GetZDO().GetLong(ZdoKeys.Link);
       if (link == 0L)
         link = NewLink();
-      turretView.GetZDO().Set("mb_link", link);
-      chestView.GetZDO().Set("mb_link", link);
+      turretView.GetZDO().Set(ZdoKeys.Link, link);
+      chestView.GetZDO().Set(ZdoKeys.Link, link);
       // Binding reasserts the hidden flag so the chest stays hidden after reload.
-      chestView.GetZDO().Set("mb_hidden", true);
+      chestView.GetZDO().Set(ZdoKeys.Hidden, true);
       Track(container);
       ByLink[link] = container;
       Register(container);
@@ -104,7 +105,7 @@ namespace Mitenor.MultiTargetBallista.ValheimData
       if (!HasLink(turret))
         return;
       ZNetView view = ViewOf(turret);
-      long link = view.GetZDO().GetLong("mb_link");
+      long link = view.GetZDO().GetLong(ZdoKeys.Link);
       // A turret whose link already maps to a loaded chest needs no rebinding.
       if (link != 0L && ByLink.ContainsKey(link))
         return;
@@ -117,13 +118,13 @@ namespace Mitenor.MultiTargetBallista.ValheimData
       ZNetView view = ViewOf(turret);
       if (view == null)
         return null;
-      long link = view.GetZDO().GetLong("mb_link");
+      long link = view.GetZDO().GetLong(ZdoKeys.Link);
       // Cached chests that Unity has since destroyed fail the bool check and are skipped.
       if (link != 0L && ByLink.TryGetValue(link, out Container byLink) && (bool)byLink)
         return byLink;
       if (ZNetScene.instance != null)
       {
-        ZDOID chestId = view.GetZDO().GetZDOID("mb_chest");
+        ZDOID chestId = view.GetZDO().GetZDOID(ZdoKeys.Chest);
         if (chestId != ZDOID.None)
         {
         UnityEngine.GameObject instance = ZNetScene.instance.FindInstance(chestId);
@@ -145,7 +146,7 @@ namespace Mitenor.MultiTargetBallista.ValheimData
       ZNetView view = container != null ? container.GetComponent<ZNetView>() : null;
       if (view == null || !view.IsValid() || ZNetScene.instance == null)
         return null;
-      long link = view.GetZDO().GetLong("mb_link");
+      long link = view.GetZDO().GetLong(ZdoKeys.Link);
       if (link != 0L)
       {
         // The turret is found by position, then accepted only when its link id equals the chest's.
@@ -153,12 +154,12 @@ namespace Mitenor.MultiTargetBallista.ValheimData
         if (linked != null)
         {
           ZNetView linkedView = ViewOf(linked);
-          if (linkedView != null && linkedView.GetZDO().GetLong("mb_link") == link)
+          if (linkedView != null && linkedView.GetZDO().GetLong(ZdoKeys.Link) == link)
             return linked;
         }
       }
       // Falls back to the stored turret id when no matching turret is nearby.
-      UnityEngine.GameObject instance = ZNetScene.instance.FindInstance(view.GetZDO().GetZDOID("mb_turret"));
+      UnityEngine.GameObject instance = ZNetScene.instance.FindInstance(view.GetZDO().GetZDOID(ZdoKeys.Turret));
       return instance ? instance.GetComponent<Turret>() : null;
     }
     internal static bool CanUse(Container container, Humanoid user)
@@ -179,7 +180,7 @@ namespace Mitenor.MultiTargetBallista.ValheimData
     private static long ReadLink(Container container)
     {
       ZNetView view = container != null ? container.GetComponent<ZNetView>() : null;
-      return view != null && view.IsValid() ? view.GetZDO().GetLong("mb_link") : 0L;
+      return view != null && view.IsValid() ? view.GetZDO().GetLong(ZdoKeys.Link) : 0L;
     }
     private static long NewLink()
     {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Mitenor.MultiTargetBallista.Configuration;
 using Mitenor.MultiTargetBallista.Rules;
 using UnityEngine;
 
@@ -34,7 +35,7 @@ namespace Mitenor.MultiTargetBallista.ValheimData
             // time.
             if (turret.GetAmmo() == 0) PullFromChest(turret);
 
-            bool hasTrophies = view.GetZDO().GetBool("mb_hasTrophies", false);
+            bool hasTrophies = view.GetZDO().GetBool(ZdoKeys.HasTrophies, false);
             var aimed = ValheimMembers.TargetCharacters != null
                 ? ValheimMembers.TargetCharacters.GetValue(turret) as List<Character> : null;
             // The default search runs when there are no trophies (target everything) or when

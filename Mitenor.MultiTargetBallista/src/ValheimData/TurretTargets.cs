@@ -69,13 +69,13 @@ namespace Mitenor.MultiTargetBallista.ValheimData
             if (!view.GetZDO().GetBool(ZdoKeys.HasTrophies, false))
                 return Localization.instance.Localize(
                     line + " $piece_turret_target $piece_turret_target_everything\n"
-                    + "[<color=yellow><b>$KEY_Use</b></color>] $mb_4");
+                    + "[<color=yellow><b>$KEY_Use</b></color>] " + ModText.HoverInventory);
 
             string targets = ValheimMembers.TargetsText != null
                 ? ValheimMembers.TargetsText.GetValue(turret) as string : null;
             if (!string.IsNullOrEmpty(targets))
                 line += " $piece_turret_target " + targets;
-            return Localization.instance.Localize(line + "\n[<color=yellow><b>$KEY_Use</b></color>] $mb_4");
+            return Localization.instance.Localize(line + "\n[<color=yellow><b>$KEY_Use</b></color>] " + ModText.HoverInventory);
         }
     }
 }

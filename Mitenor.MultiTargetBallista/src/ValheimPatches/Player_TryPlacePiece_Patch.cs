@@ -23,7 +23,7 @@ namespace Mitenor.MultiTargetBallista.ValheimPatches
       // A turret holds at most one chest; a second attempt is refused with a message.
       if (HiddenChestLink.HasLink(target))
       {
-        __instance.Message(MessageHud.MessageType.Center, Localization.instance.Localize("$mb_1"), 0, null, false);
+        __instance.Message(MessageHud.MessageType.Center, Localization.instance.Localize(ModText.AlreadyHasInventory), 0, null, false);
         __result = false;
         return false;
       }
@@ -31,7 +31,7 @@ namespace Mitenor.MultiTargetBallista.ValheimPatches
       // player.
       if (!BallistaRules.PlayerMayAttach(WardCoverage.OwnerIds(target.transform.position), __instance.GetPlayerID()))
       {
-        __instance.Message(MessageHud.MessageType.Center, Localization.instance.Localize("$mb_3"), 0, null, false);
+        __instance.Message(MessageHud.MessageType.Center, Localization.instance.Localize(ModText.WardOwner), 0, null, false);
         __result = false;
         return false;
       }
