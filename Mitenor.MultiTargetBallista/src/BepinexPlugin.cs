@@ -1,6 +1,5 @@
 using BepInEx;
 using Mitenor.MultiTargetBallista.Configuration;
-using Mitenor.MultiTargetBallista.ValheimPatches;
 
 namespace Mitenor.MultiTargetBallista
 {

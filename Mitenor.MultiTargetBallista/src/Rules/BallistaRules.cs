@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Mitenor.MultiTargetBallista.Configuration;
-using Mitenor.MultiTargetBallista.ValheimData;
-using UnityEngine;
 
 namespace Mitenor.MultiTargetBallista.Rules
 {

@@ -1,5 +1,3 @@
-using Mitenor.MultiTargetBallista.ValheimData;
-
 namespace Mitenor.MultiTargetBallista.Rules
 {
     /// <summary>

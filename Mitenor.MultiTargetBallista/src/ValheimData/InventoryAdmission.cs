@@ -1,5 +1,3 @@
-using Mitenor.MultiTargetBallista.ValheimPatches;
-
 namespace Mitenor.MultiTargetBallista.ValheimData
 {
   internal static class InventoryAdmission

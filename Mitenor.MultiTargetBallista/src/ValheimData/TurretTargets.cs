@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Mitenor.MultiTargetBallista.Configuration;
-using Mitenor.MultiTargetBallista.Rules;
 
 namespace Mitenor.MultiTargetBallista.ValheimData
 {

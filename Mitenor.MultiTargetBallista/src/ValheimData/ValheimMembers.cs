@@ -1,7 +1,5 @@
 using System.Reflection;
-using BepInEx;
 using HarmonyLib;
-using UnityEngine;
 
 namespace Mitenor.MultiTargetBallista.ValheimData
 {

@@ -1,6 +1,5 @@
 using HarmonyLib;
 using Mitenor.MultiTargetBallista.ValheimData;
-using UnityEngine;
 
 namespace Mitenor.MultiTargetBallista.ValheimPatches
 {

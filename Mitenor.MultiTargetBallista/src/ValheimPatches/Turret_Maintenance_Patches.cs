@@ -1,6 +1,5 @@
 using HarmonyLib;
 using Mitenor.MultiTargetBallista.ValheimData;
-using Mitenor.MultiTargetBallista.Rules;
 
 namespace Mitenor.MultiTargetBallista.ValheimPatches
 {
