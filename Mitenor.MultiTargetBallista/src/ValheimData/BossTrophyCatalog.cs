@@ -13,7 +13,7 @@ namespace Mitenor.MultiTargetBallista.ValheimData
     {
       if (ZNetScene.instance == null || ZNetScene.instance.m_prefabs == null)
         return;
-      System.Collections.Generic.List<UnityEngine.GameObject> prefabs = ZNetScene.instance.m_prefabs;
+      List<UnityEngine.GameObject> prefabs = ZNetScene.instance.m_prefabs;
       for (int i = 0; i < prefabs.Count; i++)
       {
         UnityEngine.GameObject prefab = prefabs[i];

@@ -20,7 +20,7 @@ namespace Mitenor.MultiTargetBallista.ValheimData
       Piece chestPiece = chestObject.GetComponent<Piece>();
       // Without a ZDO or Piece the chest cannot be linked or owned, so the spawned copy is
       // removed.
-      if ((chestView == null || chestView.GetZDO() == null) || chestPiece == null)
+      if (chestView == null || chestView.GetZDO() == null || chestPiece == null)
       {
         UnityEngine.Object.Destroy(chestObject);
         return false;
@@ -51,7 +51,7 @@ namespace Mitenor.MultiTargetBallista.ValheimData
       // Without a distribution platform or local user the creator gets a default platform id.
       if (PlatformManager.DistributionPlatform == null || PlatformManager.DistributionPlatform.LocalUser == null)
         return default(PlatformUserID);
-      return ((IUser)PlatformManager.DistributionPlatform.LocalUser).PlatformUserID;
+      return PlatformManager.DistributionPlatform.LocalUser.PlatformUserID;
     }
   }
 }

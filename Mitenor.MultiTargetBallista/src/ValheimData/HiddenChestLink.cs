@@ -17,7 +17,7 @@ namespace Mitenor.MultiTargetBallista.ValheimData
     /// Loaded hidden chests, searched by distance when a link must be rebuilt; destroyed entries
     /// are pruned lazily.
     /// </summary>
-    private static readonly System.Collections.Generic.List<Container> Hidden = new System.Collections.Generic.List<Container>();
+    private static readonly List<Container> Hidden = new List<Container>();
     /// <summary>
     /// Chests spawn at the turret's exact position, so a 0.5 unit radius is enough to pair them.
     /// </summary>
@@ -120,16 +120,16 @@ namespace Mitenor.MultiTargetBallista.ValheimData
         return null;
       long link = view.GetZDO().GetLong(ZdoKeys.Link);
       // Cached chests that Unity has since destroyed fail the bool check and are skipped.
-      if (link != 0L && ByLink.TryGetValue(link, out Container byLink) && (bool)byLink)
+      if (link != 0L && ByLink.TryGetValue(link, out Container byLink) && byLink)
         return byLink;
       if (ZNetScene.instance != null)
       {
         ZDOID chestId = view.GetZDO().GetZDOID(ZdoKeys.Chest);
         if (chestId != ZDOID.None)
         {
-        UnityEngine.GameObject instance = ZNetScene.instance.FindInstance(chestId);
-        if ((bool)instance)
-          return instance.GetComponent<Container>();
+          UnityEngine.GameObject instance = ZNetScene.instance.FindInstance(chestId);
+          if (instance)
+            return instance.GetComponent<Container>();
         }
       }
       if (!HasLink(turret))

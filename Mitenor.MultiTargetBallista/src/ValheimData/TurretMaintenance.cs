@@ -53,7 +53,7 @@ namespace Mitenor.MultiTargetBallista.ValheimData
         private static void SyncTargets(Turret turret)
         {
             Container chest = HiddenChestLink.FindChest(turret);
-            if (chest == null) { return; }
+            if (chest == null) return;
 
             List<SlotItem> slots = ChestInventory.ReadSlots(chest, turret);
             // Only stacks above zero count as trophies, so an empty chest means the turret targets
@@ -62,16 +62,14 @@ namespace Mitenor.MultiTargetBallista.ValheimData
             List<string> names = BallistaRules.TrophyTargetNames(slots,
                                                                              TurretTargets.MappedNames(turret));
             TurretTargets.Write(turret, names, hasTrophies);
-            return;
         }
 
         private static void PullFromChest(Turret turret)
         {
             Container chest = HiddenChestLink.FindChest(turret);
-            if (chest == null) { return; }
+            if (chest == null) return;
             List<SlotItem> slots = ChestInventory.ReadSlots(chest, turret);
             ChestInventory.PullAmmo(turret, chest, slots);
-            return;
         }
     }
 }
