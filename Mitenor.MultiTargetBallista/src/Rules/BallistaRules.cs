@@ -89,7 +89,7 @@ namespace Mitenor.MultiTargetBallista.Rules
         /// wins when a trophy repeats.
         /// </summary>
         internal static List<string> TrophyTargetNames(IReadOnlyList<SlotItem> slots,
-                                                                ISet<string> mappedTrophyNames)
+                                                       ISet<string> mappedTrophyNames)
         {
             var names = new List<string>();
             if (slots == null || mappedTrophyNames == null) return names;
@@ -112,8 +112,8 @@ namespace Mitenor.MultiTargetBallista.Rules
         /// empty magazine takes the first ammo found within the limit.
         /// </summary>
         internal static List<AmmoTake> PlanAmmoPull(IReadOnlyList<SlotItem> slots, int magazineCount,
-                                                             int magazineMax, string loadedPrefab,
-                                                             bool firstSlotOnly)
+                                                    int magazineMax, string loadedPrefab,
+                                                    bool firstSlotOnly)
         {
             var takes = new List<AmmoTake>();
             if (slots == null || slots.Count == 0 || magazineMax <= 0 || magazineCount < 0
@@ -160,7 +160,7 @@ namespace Mitenor.MultiTargetBallista.Rules
         /// stack 20 give 5.
         /// </summary>
         internal static int MagazineLoadAmount(int magazineCount, int magazineMax, int stack,
-                                                        bool acceptedType)
+                                               bool acceptedType)
         {
             if (!acceptedType || stack <= 0 || magazineMax <= 0 || magazineCount < 0
                 || magazineCount >= magazineMax) return 0;

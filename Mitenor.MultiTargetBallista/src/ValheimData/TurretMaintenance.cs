@@ -60,7 +60,7 @@ namespace Mitenor.MultiTargetBallista.ValheimData
             // everything.
             bool hasTrophies = !BallistaRules.TargetsEverything(slots);
             List<string> names = BallistaRules.TrophyTargetNames(slots,
-                                                                             TurretTargets.MappedNames(turret));
+                                                                 TurretTargets.MappedNames(turret));
             TurretTargets.Write(turret, names, hasTrophies);
         }
 
